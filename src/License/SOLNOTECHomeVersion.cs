@@ -99,7 +99,7 @@ namespace SOLNOTEC.License
 
             foreach (string prefix in new[] { "CP3", "DMPS3" })
             {
-                match = Regex.Match(text ?? string.Empty, Regex.Escape(prefix) + @" (\d+)\.(\d+)\.(\d+)\.\d+");
+                match = Regex.Match(text ?? string.Empty, Regex.Escape(prefix) + @" ((\d+)\.(\d+)\.\d+\.\d+)");
                 if (match.Success)
                     break;
             }
