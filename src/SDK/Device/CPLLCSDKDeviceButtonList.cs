@@ -32,19 +32,17 @@ namespace SOLNOTEC.SDK.Device
 
 		protected virtual SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIButtonList newList(string item, int number)
 		{
-			return new SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIButtonList(dvs(), dvt().coverType, 100, item, number);
+			return new SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIButtonList(owner(), device().coverType, 100, item, number);
 		}
 
 		/// <summary>
-		/// The device, whose Name heads the log lines.
+		/// The device, whose Name heads the log lines and whose coverType the list is shown with.
 		/// </summary>
-		protected SOLNOTEC.BaseClass.SOLNOTECListButtonsDevice bbm() { return _device; }
+		protected SOLNOTEC.BaseClass.SOLNOTECListButtonsDevice device() { return _device; }
 
 		/// <summary>
 		/// The owner the list is shown through.
 		/// </summary>
-		protected ICPLLCOwner dvs() { return _owner; }
-
-		protected SOLNOTEC.BaseClass.SOLNOTECListButtonsDevice dvt() { return _device; }
+		protected ICPLLCOwner owner() { return _owner; }
 	}
 }

@@ -13,9 +13,9 @@ namespace SOLNOTEC.SDK.Device
 		protected override SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIButtonList newList(string item, int number)
 		{
 			// Create the the class
-			onConsole?.Invoke($"{bbm().Name}.{item}: Begin Create the CPLLCSDKExtensionUIListInterlock Class({number})");
+			onConsole?.Invoke($"{device().Name}.{item}: Begin Create the CPLLCSDKExtensionUIListInterlock Class({number})");
 
-			return new SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIListInterlock(dvs(), dvt().coverType, 100, item, number);
+			return new SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIListInterlock(owner(), device().coverType, 100, item, number);
 		}
 
 		// Store the current btn on
@@ -28,7 +28,7 @@ namespace SOLNOTEC.SDK.Device
 
 		public void setMode(string mode)
 		{
-			onConsole?.Invoke("SOLNOTECDeviceInterlock." + bbm().Name + ".setMode(" + mode);
+			onConsole?.Invoke("SOLNOTECDeviceInterlock." + device().Name + ".setMode(" + mode);
 			(_list as SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIListInterlock)?.setMode(mode);
 		}
 	}
