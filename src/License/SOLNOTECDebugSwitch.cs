@@ -196,10 +196,10 @@ namespace SOLNOTEC.License
         readonly object _lock = new object();
         bool _disposed;
 
-        void flagException(string arg1, Exception arg2) { onException?.Invoke(arg1, arg2); }
-        void flagChanged(bool value) { insure(); }
-        void pollingException(string arg1, Exception arg2) { onException?.Invoke(arg1, arg2); }
-        void displayMessage(string value) { CrestronConsole.PrintLine(_module + " " + value); }
+        void flagException(string name, Exception ex) { onException?.Invoke(name, ex); }
+        void flagChanged(bool isSet) { insure(); }
+        void pollingException(string name, Exception ex) { onException?.Invoke(name, ex); }
+        void displayMessage(string message) { CrestronConsole.PrintLine(_module + " " + message); }
 
         #endregion
     }

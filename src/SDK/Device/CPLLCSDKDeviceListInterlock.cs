@@ -12,7 +12,7 @@ namespace SOLNOTEC.SDK.Device
 
 		protected override SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIButtonList newList(string item, int number)
 		{
-			// Create the the class
+			// Create the class
 			onConsole?.Invoke($"{device().Name}.{item}: Begin Create the CPLLCSDKExtensionUIListInterlock Class({number})");
 
 			return new SOLNOTEC.SDK.Extension.CPLLCSDKExtensionUIListInterlock(owner(), device().coverType, 100, item, number);
